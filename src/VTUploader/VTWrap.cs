@@ -59,7 +59,7 @@ namespace VTUploader
             ErrWeb = -1,
             ErrUnknownFile = 0,
             ErrFileExists = 1,
-            ErrStillScanning = 2
+            ErrStillScanning = -2
         }
         
         public string vt_apikey = "";
