@@ -26,7 +26,6 @@ namespace VirusTotalServer
             public string Permalink;
             public bool Queued;
             public bool Infected;
-            public int Positives;
             public List<string> Comments = new List<string>();
         }
 
@@ -194,7 +193,8 @@ namespace VirusTotalServer
         }
 
         /// <summary>
-        /// A queued item answers -2 once, and its analysis is finished then.
+        /// A queued item answers -2 once, and its analysis is finished then: the one engine's
+        /// verdict is reported from the next request on.
         /// </summary>
         static object Report(Item item, string resource)
         {
@@ -204,10 +204,9 @@ namespace VirusTotalServer
             if (item.Queued)
             {
                 item.Queued = false;
-                item.Positives = item.Infected ? 1 : 0;
                 return new { response_code = -2, resource = resource, verbose_msg = "Your resource is queued for analysis" };
             }
-            return new { response_code = 1, resource = resource, positives = item.Positives, total = 1,
+            return new { response_code = 1, resource = resource, positives = item.Infected ? 1 : 0, total = 1,
                 permalink = item.Permalink, verbose_msg = "Scan finished, information embedded" };
         }
 
