@@ -9,9 +9,10 @@ namespace VTUploader
 
         public object Clone()
         {
-            // This object and the returned copy both end up holding the new cloned args.
-            args = (VTCallbackArgs)this.args.Clone();
-            return this.MemberwiseClone();
+            // The returned copy holds cloned args, and this object keeps its own.
+            ThreadObject copy = (ThreadObject)this.MemberwiseClone();
+            copy.args = (VTCallbackArgs)this.args.Clone();
+            return copy;
         }
     }
 }

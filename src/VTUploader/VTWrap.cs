@@ -107,7 +107,7 @@ namespace VTUploader
         }
         /// <summary>
         /// Reaches only the threads of the most recently started bulk job, because each bulk job
-        /// replaces the array. An aborted item keeps Processed false.
+        /// replaces the array. An aborted item stays marked in Processed, so it is not run again.
         /// </summary>
         public void stopWorkerThreads() // Stop every running VT thread.
         {
@@ -291,7 +291,7 @@ namespace VTUploader
                 if (String.IsNullOrEmpty(args.Hash) && File.Exists(args.path))
                 {
                     try { args.Hash = Utils.getFileSHA256Hash(args.path); }
-                    catch (Exception) { return; }
+                    catch (Exception) { throw; }
                 }
                 else if (String.IsNullOrEmpty(args.Hash)) args.Hash = args.path;
 
@@ -299,9 +299,9 @@ namespace VTUploader
 
                 reports = vt.GetFileReport(args.Hash);
 
-                // An empty list ends the job with no event. A null result becomes "Connexion
-                // error.", which the outer catch reports as EvtErrOccured.
-                try { if (reports.Count == 0) return; }
+                // An empty list ends the job with no event, after PostTreatment. A null result
+                // becomes "Connexion error.", which the outer catch reports as EvtErrOccured.
+                try { if (reports.Count == 0) { if (!args.IsMass) args.PostTreatment(); return; } }
                 catch (Exception)
                 {
                     throw new Exception("Connexion error.");
@@ -359,7 +359,7 @@ namespace VTUploader
 
                 reports = vt.GetUrlReport(args.URL);
 
-                try { if (reports.Count == 0) return; }
+                try { if (reports.Count == 0) { args.PostTreatment(); return; } }
                 catch (Exception)
                 {
                     throw new Exception("Connexion error.");
@@ -551,6 +551,9 @@ namespace VTUploader
             param.args.Hash = param.args.Hashes[param.i];
             param.args.path = param.args.Paths[param.i];
             param.args.massIndex = param.i;
+            // Marked done from the start, so an item aborted by stopWorkerThreads is not
+            // dispatched again.
+            param.args.Processed[param.i] = true;
 
             DoWorkEventArgs ee = new DoWorkEventArgs(param.args);
 
@@ -671,6 +674,7 @@ namespace VTUploader
 
             param.args.Hash = param.args.Hashes[param.i];
             param.args.massIndex = param.i;
+            param.args.Processed[param.i] = true;
 
             DoWorkEventArgs ee = new DoWorkEventArgs(param.args);
 

@@ -209,6 +209,13 @@ namespace VTUploader.Tests
             Assert.Equal(paths, found.Select(f => f.Key.path));
             Assert.Equal(new[] { 0, 1, 0 }, found.Select(f => f.Value.Positives));
             Assert.Equal(new[] { true, true, true }, found[0].Key.Processed);
+
+            // Each thread works on a copy of the job's args: what was dispatched keeps them.
+            List<ThreadObject> dispatched;
+            lock (job.Events)
+                dispatched = job.Events.Where(e => e.Key == VTWrap.EventVT.EvtMassScanNewThread).Select(e => (ThreadObject)e.Value).ToList();
+            Assert.Single(dispatched.Select(t => t.args).Distinct());
+            Assert.NotSame(dispatched[0].args, found[0].Key);
         }
 
         [Fact]
@@ -228,6 +235,23 @@ namespace VTUploader.Tests
                     .Select(e => ((KeyValuePair<VTCallbackArgs, ScanResult>)e.Value).Key).ToList();
             Assert.Equal(hashes.OrderBy(h => h), posted.Select(a => a.Hash).OrderBy(h => h));
             Assert.Equal(new[] { true, true }, posted[0].Processed);
+        }
+
+        [Fact]
+        public void StopWorkerThreads_AbortsTheRunningMassScanForGood()
+        {
+            VTWrap vt = new VTWrap { vt_apikey = "stop" };
+            // A large sparse file, with no hash given, keeps its thread hashing until it is stopped.
+            string big = Path.GetTempFileName();
+            using (FileStream fs = File.OpenWrite(big)) fs.SetLength(1L << 30);
+            Job job = new Job();
+
+            vt.ScanMassFileAsync(new List<string> { "" }, new List<string> { big }, job.Pre, job.Post, job.Callback);
+            Thread.Sleep(500);
+            vt.stopWorkerThreads();
+
+            try { Assert.Equal(new[] { VTWrap.EventVT.EvtMassScanNewThread, VTWrap.EventVT.EvtErrOccured }, job.Wait()); }
+            finally { File.Delete(big); }
         }
 
         [Fact]
@@ -261,6 +285,11 @@ namespace VTUploader.Tests
             Job job = new Job();
             vt.PostCommentAsync(new string('0', 64), "nothing here", job.Pre, job.Post, job.Callback);
             Assert.Equal("Could not find resource", Error(job).Message);
+
+            // A file that can't be read, held open with no sharing.
+            string locked = TempFile("locked");
+            using (new FileStream(locked, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Assert.IsType<IOException>(Error(ScanFile(vt, locked)));
 
             // A key past its requests per minute.
             VirusTotal client = new VirusTotal("rate-limited");
