@@ -284,20 +284,17 @@ namespace VTUploader
 
                 vt.UseTLS = true;
 
-                List<Report> reports = new List<Report>();
-
                 // With no hash and no file at path, path itself is looked up as the resource, so a
                 // hash can be passed in place of a path.
                 if (String.IsNullOrEmpty(args.Hash) && File.Exists(args.path))
                 {
-                    try { args.Hash = Utils.getFileSHA256Hash(args.path); }
-                    catch (Exception) { throw; }
+                    args.Hash = Utils.getFileSHA256Hash(args.path);
                 }
                 else if (String.IsNullOrEmpty(args.Hash)) args.Hash = args.path;
 
                 args.EvtCallback(EventVT.EvtCheckHash, args);
 
-                reports = vt.GetFileReport(args.Hash);
+                List<Report> reports = vt.GetFileReport(args.Hash);
 
                 // An empty list ends the job with no event, after PostTreatment. A null result
                 // becomes "Connexion error.", which the outer catch reports as EvtErrOccured.
@@ -317,8 +314,7 @@ namespace VTUploader
                     // The callback's return value decides whether the file is uploaded.
                     if (args.EvtCallback(EventVT.EvtFileNew, args))
                     {
-                        ScanResult scans = new ScanResult();
-                        scans = vt.ScanFile(args.path);
+                        ScanResult scans = vt.ScanFile(args.path);
                         KeyValuePair<VTCallbackArgs, ScanResult> ret = new KeyValuePair<VTCallbackArgs, ScanResult>(args, scans);
                         // The file scan passes a KeyValuePair of args and ScanResult. The URL scan
                         // passes only the result list.
@@ -353,11 +349,9 @@ namespace VTUploader
 
                 vt.UseTLS = true;
 
-                List<Report> reports = new List<Report>();
-
                 args.EvtCallback(EventVT.EvtCheckURL, args);
 
-                reports = vt.GetUrlReport(args.URL);
+                List<Report> reports = vt.GetUrlReport(args.URL);
 
                 try { if (reports.Count == 0) { args.PostTreatment(); return; } }
                 catch (Exception)
@@ -373,8 +367,7 @@ namespace VTUploader
                 {
                     if (args.EvtCallback(EventVT.EvtFileNew, args))
                     {
-                        List<ScanResult> scans = new List<ScanResult>();
-                        scans = vt.ScanUrl(args.URL);
+                        List<ScanResult> scans = vt.ScanUrl(args.URL);
                         args.EvtCallback(EventVT.EvtScanInProgress, scans);
                     }
                 }
