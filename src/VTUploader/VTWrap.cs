@@ -497,21 +497,20 @@ namespace VTUploader
                 }
 
                 //Check threads
-                bool alive;
+                bool allEnded;
 
-                // alive is true only when no thread in the array is still running. The loop blocks
-                // until then.
+                // Blocks until no thread in the array is still running.
                 do
                 {
-                    alive = true;
+                    allEnded = true;
                     for (int j = 0; j < WORKER_THREAD_COUNT; j++)
                     {
                         if (threads[j] != null && threads[j].IsAlive)
                         {
-                            alive = false;
+                            allEnded = false;
                         }
                     }
-                } while (!alive);
+                } while (!allEnded);
 
                 //Check if all processed
                 procOk = true;
@@ -628,19 +627,19 @@ namespace VTUploader
                 }
 
                 //Check threads
-                bool alive;
+                bool allEnded;
 
                 do
                 {
-                    alive = true;
+                    allEnded = true;
                     for (int j = 0; j < WORKER_THREAD_COUNT; j++)
                     {
                         if (threads[j] != null && threads[j].IsAlive)
                         {
-                            alive = false;
+                            allEnded = false;
                         }
                     }
-                } while (!alive);
+                } while (!allEnded);
 
                 //Check if all processed
                 procOk = true;
