@@ -90,12 +90,12 @@ namespace SharpUtils
                 _tvSort(tv);
         }
         //--------------------------------
+        /// <summary>
+        /// Selects which image-list property a SetImageList call assigns. Each control honors
+        /// only the members it has.
+        /// </summary>
         public enum IML_TYPE
         {
-            /// <summary>
-            /// Selects which image-list property a SetImageList call assigns. Each control honors
-            /// only the members it has.
-            /// </summary>
             BASE,
             SMALL,
             LARGE,
@@ -132,7 +132,7 @@ namespace SharpUtils
             if (tv.InvokeRequired)
             {
                 // Invoke runs the search synchronously on the UI thread and blocks this thread
-                // until it finishes. The TreeNode result is boxed through object, hence the cast.
+                // until it finishes. Invoke returns the TreeNode as object, hence the cast.
                 return (TreeNode)tv.Invoke(
                     new _TVSearchByPath(TVSearchByPath),
                     tv, path, true, image_key);
@@ -573,13 +573,9 @@ namespace SharpUtils
             ListView lv, Dictionary<int, string> subtexts)
         {
             if (lv.InvokeRequired)
-            {
-                object item = lv.Invoke(
+                return (ListViewItem)lv.Invoke(
                     new _LVFindItemByMatchingSubtexts(_lvFindItemByMatchingSubtexts),
-                    new object[] { lv, subtexts });
-                // Invoke returns object, so a null result is passed through without being cast.
-                return item == null ? null : (ListViewItem)item;
-            }
+                    lv, subtexts);
             else
                 return _lvFindItemByMatchingSubtexts(lv, subtexts);
         }
